@@ -298,7 +298,7 @@ public class MotionManager : MonoBehaviour
 
         // Each component type is sorted by name so the order of the extra transforms, and so their
         // slots after the humanoid bones, stays the same between runs.
-        var additionalBones = LoadAvatar.avatarIk.GetComponentsInChildren<TwistRelaxer>().Select(t => t.transform).OrderBy(t => t.gameObject.name);
+        IEnumerable<Transform> additionalBones = LoadAvatar.avatarIk.GetComponentsInChildren<TwistRelaxer>().Select(t => t.transform).OrderBy(t => t.gameObject.name);
         additionalBones = additionalBones.Concat(LoadAvatar.avatarIk.GetComponentsInChildren<AdditionalBone>().Select(t => t.transform).OrderBy(t => t.gameObject.name));
         additionalTransforms = additionalBones.ToArray();
 
