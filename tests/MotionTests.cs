@@ -13,8 +13,14 @@ public class MotionTests : HostSession
 	{
 		Start();
 		Get<MotionManager>("Recorder").frameDelay = 0.1f;
-		Send("click Record", "bone LeftUpperArm 0 0 60", "bone RightIndexProximal 0 0 45", "bone LeftEye 20 0 0", "shape 0 100", "frames 12",
+		Send("click Record");
+		At("Avatar").localPosition = new Vector3(0, 0, 1);
+		At("ForearmTwist").localRotation = Quaternion.Euler(40, 0, 0);
+		At("Hair").position = new Vector3(0, 2, 0);
+		Send("bone LeftUpperArm 0 0 60", "bone RightIndexProximal 0 0 45", "bone LeftEye 20 0 0", "shape 0 100", "frames 12",
 			"click StopRecording", "bone LeftUpperArm 0 0 0", "bone RightIndexProximal 0 0 0", "bone LeftEye 0 0 0", "shape 0 0");
+		At("Avatar").localPosition = At("Hair").localPosition = Vector3.zero;
+		At("ForearmTwist").localRotation = Quaternion.identity;
 	}
 
 	static float Angle(string bone) => Quaternion.Angle(Quaternion.identity, At(bone).localRotation);
@@ -33,6 +39,9 @@ public class MotionTests : HostSession
 		Send("frames 40");
 		Assert.Equal(60f, Angle("LeftUpperArm"), 0.5f);
 		Assert.Equal(45f, Angle("RightIndexProximal"), 0.5f);
+		Assert.Equal(40f, Angle("ForearmTwist"), 0.5f);
+		Near(new Vector3(0, 0, 1), At("Avatar").localPosition);
+		Near(new Vector3(0, 2, 0), At("Hair").position);
 		Assert.True(LoadAvatar.avatarIk.enabled);
 		Assert.Single(Regex.Matches(output.ToString(), "playback stopped"));
 	}
