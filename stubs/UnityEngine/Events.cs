@@ -42,7 +42,6 @@ namespace UnityEngine.UI
 {
 	public class Slider : MonoBehaviour
 	{
-		public float value;
 	}
 
 	public class Text : MonoBehaviour
