@@ -37,6 +37,11 @@ public class RigHandManager : MonoBehaviour
     {
         Transform proximal = animator.GetBoneTransform(fingerProximal);
         Transform intermediate = animator.GetBoneTransform(fingerIntermediate);
+        // Finger bones are optional in a humanoid rig: an unmapped finger gets no model.
+        if(proximal == null || intermediate == null)
+        {
+            return null;
+        }
         // Adding the component to the bone itself means each finger bone gets one more
         // SmoothFinger every time this runs.
         SmoothFinger rigFinger = proximal.gameObject.AddComponent<SmoothFinger>();

@@ -12,7 +12,7 @@ public class SmoothFinger : RiggedFinger
 	public Transform handBone;
 	public Quaternion handOrientation;
 
-	private Quaternion previousHandRotation;
+	private Quaternion previousHandRotation = Quaternion.identity;
 
 	public override void UpdateFinger()
 	{

@@ -1,3 +1,4 @@
+using Leap.Unity;
 using UnityEngine;
 using Xunit;
 
@@ -41,5 +42,22 @@ public class HandTests : HostSession
 		Assert.Equal(distance * 5f / 6f, Quaternion.Angle(At("LeftIndexProximal").rotation, target), 0.5f);
 		Send("frames 300");
 		Assert.Equal(0f, Quaternion.Angle(At("LeftIndexProximal").rotation, target), 0.1f);
+	}
+
+	[Fact]
+	public void AnAvatarWithoutThumbBonesStillGetsItsOtherLeapFingers()
+	{
+		Start(leap: true);
+		foreach (string bone in new[] { "LeftThumbProximal", "LeftThumbIntermediate", "LeftThumbDistal" })
+		{
+			StandIn.Find(bone).name = "Unmapped";
+		}
+		GameObject leapHand = new GameObject("NewLeapHand");
+		SkeletalHand skeletal = leapHand.AddComponent<SkeletalHand>();
+		skeletal.palm = leapHand.transform;
+		leapHand.AddComponent<RigHandManager>();
+		Send("frames 1");
+		Assert.Null(skeletal.fingers[0]);
+		Assert.Same(At("LeftLittleProximal"), skeletal.fingers[4].bones[1]);
 	}
 }
