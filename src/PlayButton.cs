@@ -28,8 +28,8 @@ public class PlayButton : MonoBehaviour
         }
 
         gameObject.AddComponent<VirtualButton>().onTrigger = onTrigger;
-        // Puts the button and all its children on layer 10.
-        GeneralUtil.SetLayerChildren(gameObject, 10);
+        // Puts the button and all its children on the gizmo layer.
+        GeneralUtil.SetLayerChildren(gameObject, VirtualButton.gizmoLayer);
 
         if(shortcutName.Length > 0)
         {
